@@ -117,7 +117,9 @@ namespace ConsoleApplication1
                 Console.WriteLine(stdErrorUnused);
             }
             Console.WriteLine("exit code {0}", p.ExitCode);
-            return p.ExitCode;
+            int exitCode = p.ExitCode;
+            p.Dispose();
+            return exitCode;
         }
 
         static void p_OutputDataReceived(object sender, DataReceivedEventArgs e)

@@ -27,7 +27,9 @@ namespace IxnoVia.Tests
             Assert.Contains(lines, l => l.StartsWith("1 Roads ") && l.EndsWith(" millisecs"));
             Assert.Contains("Drawing Stats Summary", lines);
             Assert.Contains(lines, l => l.StartsWith("Points n=2 Max="));
-            Assert.Contains(lines, l => l.StartsWith("Roads n=2 Max="));
+            // The timing started for Roads after the last draw is still open and stays out of the summary.
+            string roads = lines.Single(l => l.StartsWith("Roads n=1 Max="));
+            Assert.DoesNotContain("-", roads);
 
             Assert.Equal(0, ((ILayerExtensions)map.Layer[0]).ExtensionCount);
             ((IActiveView)map).Refresh();

@@ -104,7 +104,7 @@ namespace IxnoVia.GPContainer
                     if (GPFunc != null)
                     {
                         //make sure we don't have duplicates
-                        if (!_funcs.ContainsKey(funcType.Name))
+                        if (!_funcs.ContainsKey(GPFunc.Name))
                             _funcs.Add(GPFunc.Name, GPFunc);
                         else
                             throw new Exception("tool name collision : " + GPFunc.Name);

@@ -31,19 +31,24 @@ namespace IxnoVia.GPContainer
             // double.MaxValue, while Max and Mean stay 0.
             SummaryStat msg = new SummaryStat() { Min = double.MaxValue };
             double total = 0;
+            int count = 0;
 
             foreach (DrawStat stat in m_drawStats)
             {
+                // An entry still waiting for its end time has no duration yet and is left out.
+                if (stat.EndTime == DateTime.MinValue)
+                    continue;
                 msg.Max = Math.Max(msg.Max, stat.Millisecs);
                 msg.Min = Math.Min(msg.Min, stat.Millisecs);
                 // For example, samples of 100, 300 and 200 ms give Max=300, Min=100 and Mean=200.
                 total += stat.Millisecs;
+                count++;
             }
 
-            if (m_drawStats.Count > 0)
-                msg.Mean = total / m_drawStats.Count;
+            if (count > 0)
+                msg.Mean = total / count;
 
-            msg.Count = m_drawStats.Count;
+            msg.Count = count;
 
             return msg;
         }
