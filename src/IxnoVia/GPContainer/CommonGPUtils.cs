@@ -24,10 +24,10 @@ namespace IxnoVia.GPContainer
         {
             //commonly used objects
             m_GPUtilities = new GPUtilitiesClass();
-            spatRefFact = System.Activator.CreateInstance<SpatialReferenceEnvironmentClass>() as ISpatialReferenceFactory3;
+            spatRefFact = System.Activator.CreateInstance<SpatialReferenceEnvironmentClass>();
             // WGS 1984 geographic system, used as the projection target for points that are not
             // already geographic.
-            wgs84 = spatRefFact.CreateGeographicCoordinateSystem((int)esriSRGeoCSType.esriSRGeoCS_WGS1984) as IGeographicCoordinateSystem;
+            wgs84 = spatRefFact.CreateGeographicCoordinateSystem((int)esriSRGeoCSType.esriSRGeoCS_WGS1984);
 
         }
 
