@@ -29,7 +29,7 @@ namespace IxnoVia.GPContainer
         {
             // Min starts at MaxValue so the first sample replaces it. With no samples, Min stays
             // double.MaxValue, while Max and Mean stay 0.
-            SummaryStat msg = new SummaryStat() { Min = double.MaxValue };
+            SummaryStat summary = new SummaryStat() { Min = double.MaxValue };
             double total = 0;
             int count = 0;
 
@@ -38,19 +38,19 @@ namespace IxnoVia.GPContainer
                 // An entry still waiting for its end time has no duration yet and is left out.
                 if (stat.EndTime == DateTime.MinValue)
                     continue;
-                msg.Max = Math.Max(msg.Max, stat.Millisecs);
-                msg.Min = Math.Min(msg.Min, stat.Millisecs);
+                summary.Max = Math.Max(summary.Max, stat.Millisecs);
+                summary.Min = Math.Min(summary.Min, stat.Millisecs);
                 // For example, samples of 100, 300 and 200 ms give Max=300, Min=100 and Mean=200.
                 total += stat.Millisecs;
                 count++;
             }
 
             if (count > 0)
-                msg.Mean = total / count;
+                summary.Mean = total / count;
 
-            msg.Count = count;
+            summary.Count = count;
 
-            return msg;
+            return summary;
         }
 
         public void BeforeLayerDrawDeprecated(ILayer pLayer, esriDrawPhase DrawPhase, IDisplay pDisplay, ITrackCancel pTrackCancel)
@@ -183,16 +183,16 @@ namespace IxnoVia.GPContainer
         static List<LayerExtension> FindExtensions(ILayer layer)
         {
             ILayerExtensions exts = layer as ILayerExtensions;
-            List<LayerExtension> num = new List<LayerExtension>();
+            List<LayerExtension> found = new List<LayerExtension>();
             if (exts != null)
             {
                 for (int i = 0; i < exts.ExtensionCount; i++)
                 {
                     if (exts.get_Extension(i) is LayerExtension)                        
-                        num.Add(exts.get_Extension(i) as LayerExtension);
+                        found.Add(exts.get_Extension(i) as LayerExtension);
                 }
             }
-            return num;
+            return found;
         }
 
         public static void Summarize(IMap map, IMessages msgs)
@@ -210,8 +210,8 @@ namespace IxnoVia.GPContainer
                     if (exts.Count > 1)
                         msgs.Write(MessageLevel.warn, String.Concat(lyr.Name, " has ", exts.Count.ToString(), " layerextensions"));
                     // Only the first extension is summarized, even when there are several.
-                    SummaryStat msg = exts[0].Summarize();
-                    string text = string.Format("{0} n={1} Max={2} Min={3} Mean={4}", lyr.Name, msg.Count, msg.Max, msg.Min, msg.Mean);
+                    SummaryStat summary = exts[0].Summarize();
+                    string text = string.Format("{0} n={1} Max={2} Min={3} Mean={4}", lyr.Name, summary.Count, summary.Max, summary.Min, summary.Mean);
                     msgs.Write(MessageLevel.inform, text);
                 }
             }
