@@ -191,8 +191,7 @@ namespace IxnoVia.GPContainer
             // spatRef.
             double dX = point1.X - point2.X;
             double dY = point1.Y - point2.Y;
-            double d = Math.Sqrt(dX * dX + dY * dY);
-            return d;
+            return Math.Sqrt(dX * dX + dY * dY);
         }
     }
 }

@@ -174,8 +174,7 @@ namespace IxnoVia.GPContainer
                 // An absolute path next to the assembly replaces the base class's relative name
                 // built from Name.
                 string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                string path = Path.Combine(dir, m_metadatafile);
-                return path;
+                return Path.Combine(dir, m_metadatafile);
             }
         }
     }
